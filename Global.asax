@@ -1,0 +1,7 @@
+<%@ Application Language="C#" %>
+<script runat="server">
+    void Session_Start(object sender, EventArgs e)
+    {
+        FT.GenericBL.SignInService.SignIn();
+    }
+</script>
