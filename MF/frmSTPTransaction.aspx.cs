@@ -176,6 +176,7 @@ public class MF_frmSTPTransaction : BasePage, System.Web.SessionState.IRequiresS
         catch (Exception ex)
         {
             ErrorLog.WriteLog("frmSWPTransaction.aspx", "Page_Load", ex.ToString());
+            Master.SetErrorMessage(MsgManager.GetMsgCodeValue("MF38"), false);
         }
     }
     private void Master_btnClickedEvent(object sender, EventArgs e)
@@ -202,7 +203,7 @@ public class MF_frmSTPTransaction : BasePage, System.Web.SessionState.IRequiresS
     }
     private void SetUserAMCTransactionDetails(string strUserId, string strGroupId, string strExchCode, string strSchemeCode, string strAMCCode, string strFolioNo, string strTransactionMode, TransactionDetails objTransactionDetails)
     {
-        GenericResponse objGenericResponse =  MFManager.GetUserAMCDetails(strUserId, strGroupId, Convert.ToInt32("1"), strSchemeCode, strAMCCode, strFolioNo, "P", "Y", MFCommon.TransactionType.STP.ToString(),SessionManager.GetLoggedinUser.UserInfo.MFConString);
+        GenericResponse objGenericResponse =  MFManager.GetUserAMCDetails(strUserId, strGroupId, Convert.ToInt32(strExchCode), strSchemeCode, strAMCCode, strFolioNo, "P", "Y", MFCommon.TransactionType.STP.ToString(),SessionManager.GetLoggedinUser.UserInfo.MFConString);
         //Bind Trasaction Information To Master
         Master.TransactionType = MFCommon.TransactionType.STP.ToString();
         SysOEGridUC.TransactionType = MFCommon.TransactionType.STP.ToString();
@@ -274,6 +275,7 @@ public class MF_frmSTPTransaction : BasePage, System.Web.SessionState.IRequiresS
         catch (Exception ex)
         {
             ErrorLog.WriteLog("frmSTPTransaction.aspx", "btnSubmit_Click", ex.ToString());
+            Master.SetErrorMessage(MsgManager.GetMsgCodeValue("MF45"), false);
         }
     }
     /// <summary>

@@ -1,5 +1,5 @@
 #!/bin/bash
-# Each job of the STP page by curl, on a client's (8181) and an admin's (8182) copy of the site with fresh databases.
+# Each job of the STP page by curl, on a client's (8181) and an admin's (8182) copy with fresh databases.
 cd "$(dirname "$0")/.."
 T=$(mktemp -d) pass=0 fail=0
 trap 'kill $(jobs -p) 2>/dev/null; wait; rm -rf $T' EXIT
@@ -34,6 +34,7 @@ for p in 8181 8182; do for i in $(seq 120); do curl -sf -o /dev/null http://127.
 
 get 8181 "frmSTPTransaction.aspx?$W&ClientId=C001&GroupId=G1&FolioNo=F1"
 check "job 1" 'Alpha Liquid Fund' '<td>Weekly</td><td>500</td><td>12</td>' 'value="102"' '!Alpha Gold' 'Units 250.5'
+get 8181 "frmSTPTransaction.aspx?SchemeCode=201&AMCCode=B1&EC=2"; check "job 2, exchange 2" 'value="F4"'
 get 8181 "frmSTPTransaction.aspx?$W"
 check "job 2" 'value="F2"' '!"F9"' '!"F3"'
 post ${C}btnSubmit=Submit
@@ -61,13 +62,13 @@ post ${C}btnSubmit=Submit; post ${C}btnConfirm=Confirm
 check "job 8, placed" 'Your STP order is placed'
 sql "job 8, a new order" "SELECT count(*) FROM Orders" '^8$'
 post ${C}btnBack=Back
-check "job 9" 'SchemeCode=201&amp;AMCCode=B1&amp;EC=1&amp;ClientId=C001&amp;GroupId=G1&amp;FolioNo=F4'
+check "job 9" 'SchemeCode=201&amp;AMCCode=B1&amp;EC=2&amp;ClientId=C001&amp;GroupId=G1&amp;FolioNo=F4'
 get 8181 frmSTPTransaction.aspx; check "job 10, no parameters" 'Invalid request'
 get 8181 "frmSTPTransaction.aspx?TransactionMode=2&TransactionNo=99"; check "job 10, unknown order" 'Scheme not found'
 get 8182 "frmSTPTransaction.aspx?$W"; check "job 3, no client yet" '!value="F'
 post ${C}btnSubmit=Submit; check "job 3, no client" 'Enter the client id'
 post 'ctl00$txtClientId=C002' 'ctl00$ddlGroupId=G2' 'ctl00$btnGo=Go'; check "job 3" 'value="F3"'
-get 8182 "frmSTPTransaction.aspx?SchemeCode=201&AMCCode=B1&EC=1"
+get 8182 "frmSTPTransaction.aspx?SchemeCode=201&AMCCode=B1&EC=2"
 post 'ctl00$txtClientId=C002' 'ctl00$ddlGroupId=G2' 'ctl00$btnGo=Go'; post ${C}btnSubmit=Submit; check "job 3, no folio" 'Select a folio'
 echo "$pass passed, $fail failed"
 [ $fail = 0 ]
