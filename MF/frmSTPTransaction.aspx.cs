@@ -37,14 +37,6 @@ public class MF_frmSTPTransaction : BasePage, System.Web.SessionState.IRequiresS
 
     NameValueCollection nvcCollection = null;
 
-    protected new System.Web.Profile.DefaultProfile Profile
-    {
-        get { return (System.Web.Profile.DefaultProfile)Context.Profile; }
-    }
-    protected new ASP.global_asax ApplicationInstance
-    {
-        get { return (ASP.global_asax)Context.ApplicationInstance; }
-    }
     public new MF_MasterPages_Transactions Master
     {
         get { return (MF_MasterPages_Transactions)base.Master; }
