@@ -297,10 +297,10 @@ public class MF_frmSTPTransaction : BasePage, System.Web.SessionState.IRequiresS
         if (hidTransactionMode.Value == ((int)MFCommon.TransactionMode.ModifyOrder).ToString())
         {
             objTransactionDetails.TransactionMode = ((int)MFCommon.TransactionMode.ModifyOrder).ToString();
-            string[] arrTransactionSeqNo = hidTransactionNo.Value.Split("|".ToCharArray());
-            objTransactionDetails.TransactionSeqNo = arrTransactionSeqNo[0].ToString().Trim();
-            objTransactionDetails.BaseTransactionSeqNo = arrTransactionSeqNo[0].ToString().Trim();
-            objTransactionDetails.InTransactionSeqNo = arrTransactionSeqNo[1].ToString().Trim();
+            string[] arrTransactionSeqNo = hidTransactionNo.Value.Split('|');
+            objTransactionDetails.TransactionSeqNo = arrTransactionSeqNo[0].Trim();
+            objTransactionDetails.BaseTransactionSeqNo = arrTransactionSeqNo[0].Trim();
+            objTransactionDetails.InTransactionSeqNo = arrTransactionSeqNo[1].Trim();
             objTransactionDetails.LastUpdateTime = hidOrderTime.Value.Trim();
         }
         else
@@ -317,8 +317,7 @@ public class MF_frmSTPTransaction : BasePage, System.Web.SessionState.IRequiresS
         objTransactionDetails.InSchemeCode = ddlSchemeName.SelectedValue;
         objTransactionDetails.InTransactionType = MFCommon.InTransactionType.TI.ToString();
 
-        GenericResponse objGenericResponse = Master.SubmitTransaction(objTransactionDetails, strOEUIMode);
-        return objGenericResponse;
+        return Master.SubmitTransaction(objTransactionDetails, strOEUIMode);
     }
     protected void btnConfirm_Click(object sender, EventArgs e)
     {
