@@ -167,7 +167,7 @@ public class MF_frmSTPTransaction : BasePage, System.Web.SessionState.IRequiresS
         }
         catch (Exception ex)
         {
-            ErrorLog.WriteLog("frmSWPTransaction.aspx", "Page_Load", ex.ToString());
+            ErrorLog.WriteLog("frmSTPTransaction.aspx", "Page_Load", ex.ToString());
             Master.SetErrorMessage(MsgManager.GetMsgCodeValue("MF38"), false);
         }
     }
