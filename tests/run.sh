@@ -1,5 +1,5 @@
 #!/bin/bash
-# Each job of the STP page by curl, on a client's (8181) and an admin's (8182) copy with fresh databases.
+# The STP page by curl, on a client's (8181) and an admin's (8182) copy with fresh databases.
 cd "$(dirname "$0")/.."
 T=$(mktemp -d) pass=0 fail=0
 trap 'kill $(jobs -p) 2>/dev/null; wait; rm -rf $T' EXIT
@@ -33,42 +33,42 @@ C='ctl00$cph$' R='ctl00$cph$SysOEGridUC$gvSystematic$ctl02$' W="SchemeCode=101&A
 for p in 8181 8182; do for i in $(seq 120); do curl -sf -o /dev/null http://127.0.0.1:$p/MF/frmUnitHoldings.aspx && break; sleep 1; done; done
 
 get 8181 "frmSTPTransaction.aspx?$W&ClientId=C001&GroupId=G1&FolioNo=F1"
-check "job 1" 'Alpha Liquid Fund' '<td>Weekly</td><td>500</td><td>12</td>' 'value="102"' '!Alpha Gold' 'Units 250.5'
-get 8181 "frmSTPTransaction.aspx?SchemeCode=201&AMCCode=B1&EC=2"; check "job 2, exchange 2" 'value="F4"'
+check "from a holding" 'Alpha Liquid Fund' '<td>Weekly</td><td>500</td><td>12</td>' 'value="102"' '!Alpha Gold' 'Units 250.5'
+get 8181 "frmSTPTransaction.aspx?SchemeCode=201&AMCCode=B1&EC=2"; check "market watch, exchange 2" 'value="F4"'
 get 8181 "frmSTPTransaction.aspx?$W"
-check "job 2" 'value="F2"' '!"F9"' '!"F3"'
+check "market watch" 'value="F2"' '!"F9"' '!"F3"'
 post ${C}btnSubmit=Submit
-check "job 4, nothing chosen" 'target scheme' 'Select a frequency'
+check "submit, nothing chosen" 'target scheme' 'Select a frequency'
 post ${C}btnSubmit=Submit ${C}ddlSchemeName=102 ${C}rblSTPOptions=G rdoFrequency=0 ${R}txtAmount=999 ${R}txtNoOfInstallment=5
-check "job 4, under the minimums" 'at least 1000' 'at least 6' '!disabled'
+check "submit, under the minimums" 'at least 1000' 'at least 6' '!disabled'
 post ${C}btnSubmit=Submit ${R}txtAmount=1000 ${R}txtNoOfInstallment=6 ${R}txtStartingDate=10
-check "job 4, locked" 'value="0" checked="checked" disabled' 'divConfirm"[^>]*display:block'
-sql "job 4, nothing saved" "SELECT count(*) FROM Orders" '^4$'
+check "submit, locked" 'value="0" checked="checked" disabled' 'divConfirm"[^>]*display:block'
+sql "submit, nothing saved" "SELECT count(*) FROM Orders" '^4$'
 post ${C}btnCancel=Cancel
-check "job 6, cancel" '!disabled' 'divSubmit"[^>]*display:block'
+check "cancel" '!disabled' 'divSubmit"[^>]*display:block'
 post ${C}btnSubmit=Submit; post ${C}btnConfirm=Confirm
-check "job 5, confirm" 'Your STP order is placed'
-sql "job 5, both legs" "SELECT o.Amount, i.SchemeCode, i.TransactionType FROM Orders o JOIN Orders i ON i.TransactionSeqNo = o.InTransactionSeqNo" '^1000.0|102|TI$'
+check "confirm" 'Your STP order is placed'
+sql "confirm, both legs" "SELECT o.Amount, i.SchemeCode, i.TransactionType FROM Orders o JOIN Orders i ON i.TransactionSeqNo = o.InTransactionSeqNo" '^1000.0|102|TI$'
 get 8181 "frmSTPTransaction.aspx?TransactionMode=2&TransactionNo=1"
-check "job 7" 'selected="selected" value="F2"' 'selected="selected" value="102"' 'value="0" checked' 'value="1500.00"'
+check "modify order" 'selected="selected" value="F2"' 'selected="selected" value="102"' 'value="0" checked' 'value="1500.00"'
 post ${C}btnSubmit=Submit ${R}txtAmount=2500; cp $T/page $T/confirm; post ${C}btnConfirm=Confirm
-check "job 7, modified" 'Your order is modified'
-sql "job 7, both legs" "SELECT group_concat(Amount || SchemeCode) FROM Orders WHERE TransactionSeqNo IN (1, 2)" '2500.0101,2500.0102'
+check "modify order, saved" 'Your order is modified'
+sql "modify order, both legs" "SELECT group_concat(Amount || SchemeCode) FROM Orders WHERE TransactionSeqNo IN (1, 2)" '2500.0101,2500.0102'
 cp $T/confirm $T/page; post ${C}btnConfirm=Confirm
-check "job 7, stale" 'changed since'
+check "modify order, stale" 'changed since'
 get 8181 "frmSTPTransaction.aspx?TransactionMode=3&TransactionNo=3"
-check "job 8, filled in" 'value="600.00"' 'value="1" checked'
+check "modify STP, filled in" 'value="600.00"' 'value="1" checked'
 post ${C}btnSubmit=Submit; post ${C}btnConfirm=Confirm
-check "job 8, placed" 'Your STP order is placed'
-sql "job 8, a new order" "SELECT count(*) FROM Orders" '^8$'
+check "modify STP, placed" 'Your STP order is placed'
+sql "modify STP, a new order" "SELECT count(*) FROM Orders" '^8$'
 post ${C}btnBack=Back
-check "job 9" 'SchemeCode=201&amp;AMCCode=B1&amp;EC=2&amp;ClientId=C001&amp;GroupId=G1&amp;FolioNo=F4'
-get 8181 frmSTPTransaction.aspx; check "job 10, no parameters" 'Invalid request'
-get 8181 "frmSTPTransaction.aspx?TransactionMode=2&TransactionNo=99"; check "job 10, unknown order" 'Scheme not found'
-get 8182 "frmSTPTransaction.aspx?$W"; check "job 3, no client yet" '!value="F'
-post ${C}btnSubmit=Submit; check "job 3, no client" 'Enter the client id'
-post 'ctl00$txtClientId=C002' 'ctl00$ddlGroupId=G2' 'ctl00$btnGo=Go'; check "job 3" 'value="F3"'
+check "back" 'SchemeCode=201&amp;AMCCode=B1&amp;EC=2&amp;ClientId=C001&amp;GroupId=G1&amp;FolioNo=F4'
+get 8181 frmSTPTransaction.aspx; check "no parameters" 'Invalid request'
+get 8181 "frmSTPTransaction.aspx?TransactionMode=2&TransactionNo=99"; check "unknown order" 'Scheme not found'
+get 8182 "frmSTPTransaction.aspx?$W"; check "admin, no client yet" '!value="F'
+post ${C}btnSubmit=Submit; check "admin, no client" 'Enter the client id'
+post 'ctl00$txtClientId=C002' 'ctl00$ddlGroupId=G2' 'ctl00$btnGo=Go'; check "admin, client chosen" 'value="F3"'
 get 8182 "frmSTPTransaction.aspx?SchemeCode=201&AMCCode=B1&EC=2"
-post 'ctl00$txtClientId=C002' 'ctl00$ddlGroupId=G2' 'ctl00$btnGo=Go'; post ${C}btnSubmit=Submit; check "job 3, no folio" 'Select a folio'
+post 'ctl00$txtClientId=C002' 'ctl00$ddlGroupId=G2' 'ctl00$btnGo=Go'; post ${C}btnSubmit=Submit; check "admin, no folio" 'Select a folio'
 echo "$pass passed, $fail failed"
 [ $fail = 0 ]
